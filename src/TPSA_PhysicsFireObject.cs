@@ -45,7 +45,7 @@ public class TPSA_PhysicsFireObject : MonoBehaviour {
 				col.GetComponent <ApplyDamage>().CreateDamage (DamageInformation);
 			}else if(col.CompareTag("MyPlayer"))
 			{
-				col.SendMessage ("RecieveDamage",DamageInformation);
+				col.SendMessage ("ReceiveDamage",DamageInformation);
 			}
 			Rigidbody rb = col.GetComponent<Rigidbody> ();
 			if (rb == null)

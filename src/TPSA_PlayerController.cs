@@ -142,6 +142,13 @@ public class TPSA_PlayerController : MonoBehaviour
         {
             PAnimator = this.gameObject.GetComponent<Animator>();
         }
+        PCollider = GetComponent<CapsuleCollider>();
+        PWController = GetComponent<TPSA_WeaponController>();
+        PInventory = GetComponent<TPSA_PlayerInventory>();
+        PCamera = GameObject.Find("Main Camera").GetComponent<TPSA_PlayerCamera>();
+        TPSA_IKArmSolver[] armSolvers = GetComponents<TPSA_IKArmSolver>();
+        IKArmSolverLeft = armSolvers[0];
+        IKArmSolverRight = armSolvers[1];
 
         PTransform = transform;
 

@@ -55,7 +55,7 @@ public class TPSA_PlayerGUI : MonoBehaviour {
 			// "12 / 90".
 			int BulletsCount = PWController.CurrentSelectedWeapon.BulletBoxCount * PWController.CurrentSelectedWeapon.MaxBullets;
 			Bullets.text = BulletsLeft.ToString () + " / " + BulletsCount.ToString ();
-			if (PWController.CurrentSelectedWeapon.BulletType == TPSA_WeaponShoot.Type.None) {
+			if (PWController.CurrentSelectedWeapon.BulletType == TPSA_BulletType.Type.None) {
 				Bullets.enabled = false;
 				reload.enabled = false;
 				bulletsImage.enabled = false;

@@ -1,0 +1,8 @@
+// Stand-in for Unity's IPointerClickHandler: the UI calls it on the object clicked.
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerClickHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Unity's PointerEventData: a click, with nothing more to tell.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+    }
+}

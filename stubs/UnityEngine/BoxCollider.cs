@@ -1,0 +1,10 @@
+// Stand-in for Unity's BoxCollider.
+namespace UnityEngine
+{
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+
+        public override Bounds bounds => WorldBounds(size * 0.5f);
+    }
+}

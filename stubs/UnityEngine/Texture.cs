@@ -1,0 +1,7 @@
+// Stand-in for Unity's Texture: a blank image.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Unity's Vector2.
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public override string ToString() => string.Format("({0:F2}, {1:F2})", x, y);
+    }
+}
