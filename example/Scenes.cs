@@ -50,7 +50,7 @@ public static class Scenes
     public static GameObject Make(string name, Transform parent, params Type[] components)
     {
         GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent);
+        go.transform.SetParent(parent, false);
         return go;
     }
 
