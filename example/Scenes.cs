@@ -126,7 +126,7 @@ public static class Scenes
     /// </summary>
     static void Level(int first, int last)
     {
-        Box(Make("Ground", null, new Vector3(0f, -1f, 0f)), new Vector3(200f, 1f, 200f), false).gameObject.layer = GroundLayer;
+        Box(Make("Ground", null, new Vector3(0f, -1f, 0f)), new Vector3(1000f, 1f, 1000f), false).gameObject.layer = GroundLayer;
         GameObject prefabs = Hidden(Make("Prefabs", null));
 
         GameObject gm = Make("GameManager", null, typeof(AudioSource), typeof(ScriptManager), typeof(TPSA_Sounds), typeof(TPSA_HitParticle));
