@@ -26,6 +26,7 @@ public class PlayerTests : Play
         Press(KeyCode.C);
         Frames(1);
         Assert.True(Controller.IsCrouched && Anim.GetBool("Crouch") && Find<TPSA_PlayerCamera>("Main Camera").IsCrouched);
+        Assert.Equal(1f, Obj("Main Camera").transform.position.y, 3);
         Input.SetAxis("Mouse X", 1f);
         Frames(10);
         Assert.True(Controller.CanTurn && Anim.GetBool("Turn"));
@@ -53,6 +54,8 @@ public class PlayerTests : Play
         Assert.Null(Obj("PickItem"));
         Assert.NotNull(Obj("Attack"));
         State("Idle");
+        Frames(1);
+        Near(Weapons.CurrentSelectedWeapon.LeftHandIK.position, Obj("LeftHand").transform.position);
         Press(KeyCode.Alpha2);
         Assert.Equal(7, Controller.WeaponId);
         Press(KeyCode.Alpha2);
@@ -80,17 +83,25 @@ public class PlayerTests : Play
     }
 
     [Fact]
-    public void AimingAndFiringSpendsAmmoAndHitsTheEnemy()
+    public void AimingUpAndFiringSpendsAmmoAndHitsARaisedEnemy()
     {
         StartLevel(2);
         PickUp("Rifle");
+        MoveTo(Enemy, new Vector3(0f, 4f, 20f));
         Aim();
         Assert.True(Controller.IsAimed && Anim.GetBool("Aim"));
+        Assert.Equal(1.5f, Vector3.Distance(Obj("Main Camera").transform.position, Obj("CameraPivot").transform.position), 3);
+        Input.SetAxis("Mouse Y", 1f);
+        Frames(3);
+        Input.SetAxis("Mouse Y", 0f);
+        Frames(1);
         Fire(0.15f);
         Assert.Equal(28, Weapons.CurrentSelectedWeapon.BulletsLeft);
         Assert.Equal(50f, Enemy.GetComponent<Health>().health);
         Assert.True(Enemy.GetComponent<FollowPlayer>().isAttacked);
         Assert.Equal(Enemy.transform, Obj("Blood(Clone)").transform.parent);
+        Assert.Equal(Enemy.transform, Obj("Sound Hit flesh").transform.parent);
+        Assert.Equal(Weapons.CurrentSelectedWeapon.MuzzleFlashPosition, Obj("MuzzleFlash(Clone)").transform.parent);
     }
 
     [Fact]
@@ -187,6 +198,19 @@ public class PlayerTests : Play
         Assert.True(rocket.GetComponent<Rigidbody>().velocity.z > 0.5f);
         MoveTo(rocket, Enemy.transform.position + Vector3.up);
         Assert.True(Enemy.GetComponent<Health>().health <= 0f);
+    }
+
+    [Fact]
+    public void ARocketPassesWhatIsNotOnItsCheckLayers()
+    {
+        StartLevel(2);
+        GameObject rocket = FireRocket();
+        GameObject glass = Scenes.Make("Glass", null, new Vector3(0f, 0f, 10f));
+        glass.layer = 4;
+        Scenes.Box(glass, new Vector3(2f, 3f, 1f), false);
+        MoveTo(rocket, new Vector3(0f, 1f, 10f));
+        Assert.True(rocket != null);
+        Assert.Equal(100f, Enemy.GetComponent<Health>().health);
     }
 
     [Fact]
@@ -344,6 +368,8 @@ public class PlayerTests : Play
         inventory.UseItem("Bandage", 1, TPSA_Object.Type.Bandage);
         Assert.True(inventory.Items[0].Empty);
         Assert.Equal("0", inventory.Items[0].ItemQtd.text);
+        inventory.Items[0].OnPointerClick(new PointerEventData());
+        Assert.False(inventory.IsMovingItem);
     }
 
     [Fact]
