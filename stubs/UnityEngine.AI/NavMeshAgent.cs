@@ -6,11 +6,10 @@ namespace UnityEngine.AI
     {
         bool stopped;
         bool hasDestination;
+        Vector3 destination;
 
         public float speed = 3.5f;
         public float baseOffset;
-
-        public Vector3 destination { get; private set; }
 
         public bool SetDestination(Vector3 target)
         {

@@ -17,9 +17,10 @@ namespace UnityEngine
         Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
         Dictionary<AvatarIKGoal, float> ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
 
+        float lookAtWeight;
+        Vector3 lookAtPosition;
+
         public bool applyRootMotion;
-        public float lookAtWeight;
-        public Vector3 lookAtPosition;
 
         internal override void OnCloned()
         {

@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; !ReferenceEquals(t, null); t = t.parentTransform)

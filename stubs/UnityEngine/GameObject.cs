@@ -29,10 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public Transform transform { get; }
 
         public bool activeSelf => activeSelfValue;

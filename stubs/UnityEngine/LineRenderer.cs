@@ -31,7 +31,5 @@ namespace UnityEngine
         {
             points[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => points[index];
     }
 }

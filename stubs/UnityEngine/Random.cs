@@ -5,12 +5,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static System.Random generator = new System.Random(1);
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
+        static readonly System.Random generator = new System.Random(1);
 
         public static float value => (float)generator.NextDouble();
 

@@ -4,20 +4,14 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin;
-        Vector3 dir;
+        public Vector3 direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
             this.origin = origin;
-            dir = direction.normalized;
+            this.direction = direction.normalized;
         }
 
-        public Vector3 direction
-        {
-            get => dir;
-            set => dir = value.normalized;
-        }
-
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
+        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 }

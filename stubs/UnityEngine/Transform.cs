@@ -30,11 +30,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale => IsRoot ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 localEulerAngles
         {
@@ -58,8 +54,6 @@ namespace UnityEngine
         }
 
         public Transform root => IsRoot ? this : parentTransform.root;
-
-        public int childCount => children.Count;
 
         public Transform GetChild(int index) => children[index];
 
