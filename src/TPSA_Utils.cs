@@ -25,9 +25,6 @@ public static class TPSA_Utils
 
     public static void SetParentToObject(GameObject go, Transform parent)
     {
-        if (parent != null)
-        {
-            go.transform.SetParent(parent);
-        }
+        go.transform.SetParent(parent);
     }
 }

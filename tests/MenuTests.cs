@@ -113,7 +113,7 @@ public class MenuTests : Play
     /// <summary>
     /// Shoots the level's enemy dead with the rifle.
     /// </summary>
-    public static void KillTheEnemy()
+    static void KillTheEnemy()
     {
         PickUp("Rifle");
         Aim();
