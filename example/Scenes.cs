@@ -30,9 +30,17 @@ public static class Scenes
         {
             LevelSelect();
         }
+        else if (scene.name == "level1")
+        {
+            Level(0, 1);
+        }
+        else if (scene.name == "MainGame")
+        {
+            Level(2, 8);
+        }
         else
         {
-            Level(scene.name == "level1" ? 0 : scene.name == "MainGame" ? 2 : 9, scene.name == "level1" ? 1 : scene.name == "MainGame" ? 8 : 9);
+            Level(9, 9);
         }
     }
 
