@@ -60,7 +60,7 @@ public class ApplyDamage : MonoBehaviour
     {
         // A baton hurts only while its owner is attacking: enemy batons deal 25 to the player, and
         // the player baton deals 100 to enemies.
-        if (other.CompareTag("EnemyBaton") && pController && other.transform.root.GetComponent<FollowPlayer>().startAttack)
+        if (other.CompareTag("EnemyBaton") && pController && other.GetComponentInParent<FollowPlayer>().startAttack)
         {
             TPSA_Damage dmg = new TPSA_Damage();
             dmg.ray = new Ray();

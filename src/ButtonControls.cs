@@ -105,6 +105,7 @@ public class ButtonControls : MonoBehaviour
         {
             GameObject.Find("SoundManager").GetComponent<AudioSource>().Play();
         }
+        Time.timeScale = 1;
         SceneManager.LoadScene("MainMenu");
     }
     public void NextLevel()

@@ -12,8 +12,8 @@ public class Health : MonoBehaviour
     public GameObject bloodyScreenObj;
 
     /// <summary>
-    /// The player's death marks its controller. An enemy's stops its chase, plays "die" and counts
-    /// the kill.
+    /// The player's death marks its controller and plays "die". An enemy's stops its chase, plays
+    /// "die" and counts the kill.
     /// </summary>
     public void Dead()
     {
@@ -21,6 +21,7 @@ public class Health : MonoBehaviour
         if (player)
         {
             player.die = true;
+            GetComponent<Animator>().SetTrigger("die");
             return;
         }
         GetComponent<AIAttack>().die = true;

@@ -55,10 +55,15 @@ public class MenuTests : Play
         Frames(1);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         StartLevel(2);
+        Buttons.TogglePauseScreen(true);
         Buttons.LoadMenu();
         Frames(1);
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.True(Find<AudioSource>("SoundManager").isPlaying);
+        Load("LevelSelect");
+        Select.SelectLevel(3);
+        Run(2.1f);
+        Assert.Equal("MainGame", SceneManager.GetActiveScene().name);
     }
 
     [Fact]

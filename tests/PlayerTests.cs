@@ -411,7 +411,7 @@ public class PlayerTests : Play
         Controller.Health = 5f;
         enemy.Play("shooting", 0, 0f);
         Run(1.05f);
-        Assert.True(Controller.IsDead && Controller.die);
+        Assert.True(Controller.IsDead && Controller.die && Anim.GetBool("die"));
         Frames(1);
         Assert.False(enemy.GetBool("shoot"));
     }
@@ -429,7 +429,7 @@ public class PlayerTests : Play
     public void BatonsHurtInMeleeWhileTheirOwnerAttacks()
     {
         StartLevel(2);
-        GameObject enemy = Scenes.Enemy(null, new Vector3(0f, 0f, 1.5f), Obj("GameManager"));
+        GameObject enemy = Scenes.Enemy(Manager.levels[2].transform, new Vector3(0f, 0f, 1.5f), Obj("GameManager"));
         enemy.GetComponent<AIAttack>().canShoot = false;
         GameObject baton = Scenes.Make("EnemyBaton", enemy.transform, new Vector3(0f, 1f, 0.5f));
         baton.tag = "EnemyBaton";

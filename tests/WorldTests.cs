@@ -122,6 +122,7 @@ public class WorldTests : Play
         GameObject path = Scenes.Make("StagPath", null, new Vector3(0f, 0f, 12f), typeof(SWS.splineMove));
         SWS.splineMove spline = path.GetComponent<SWS.splineMove>();
         spline.enabled = false;
+        spline.waypoints = new[] { Scenes.Make("Waypoint", null, new Vector3(0f, 0f, 13f)).transform, Scenes.Make("Waypoint", null, new Vector3(0f, 0f, 12f)).transform };
         GameObject stag = Scenes.Make("Stag", path.transform, typeof(Animation), typeof(AnimalController));
         stag.tag = "animal";
         Scenes.Box(stag, new Vector3(1f, 2f, 1f), false);
@@ -134,6 +135,8 @@ public class WorldTests : Play
         Frames(1);
         Animation anim = stag.GetComponent<Animation>();
         Assert.True(spline.enabled && spline.speed == 1f && anim.IsPlaying("walk"));
+        Run(1.5f);
+        Near(new Vector3(0f, 0f, 12.5f), path.transform.position);
         PickUp("Rifle");
         Aim();
         Fire(0.02f);
@@ -141,7 +144,10 @@ public class WorldTests : Play
         Assert.Equal(75f, animal.health);
         Fire(0.4f);
         Assert.True(anim.IsPlaying("death") && !spline.enabled && animal.finalPoint.activeSelf);
-        Run(2.1f);
+        Vector3 deathPosition = path.transform.position;
+        Run(1f);
+        Near(deathPosition, path.transform.position);
+        Run(1.1f);
         Assert.True(path == null);
     }
 
