@@ -1609,7 +1609,7 @@ public class TPSA_PlayerController : MonoBehaviour
                 jumpHeight = PTransform.position.y + jumpHeight;
                 jumpType = jump;
 
-                bool hitResult1 = Physics.Raycast(pMid, PTransform.forward, out hit, obstacleDistanceCheck);
+                bool hitResult1 = Physics.Raycast(pMid, PTransform.forward, out _, obstacleDistanceCheck);
                 
                 if (!hitResult1 && jumpType == "JumpOver")
                 {
@@ -1624,7 +1624,7 @@ public class TPSA_PlayerController : MonoBehaviour
                     return true;
                 }
 
-                bool hitResult2 = Physics.Raycast(pDownHigh, PTransform.forward, out hit, obstacleDistanceCheck);
+                bool hitResult2 = Physics.Raycast(pDownHigh, PTransform.forward, out _, obstacleDistanceCheck);
                 if (!hitResult2 && hitResult1 && jumpType == "JumpWall")
                 {
                     jumpHeight += 4.6f;
@@ -1787,6 +1787,7 @@ public class TPSA_PlayerController : MonoBehaviour
             {
                 PWController.DeactivateAllWeapons();
                 PWController.PickUpWeapon(objectToPickup.Id);
+                PInventory.AddWeapon(objectToPickup.Id, objectToPickup.Description, objectToPickup.Texture, objectToPickup.Name);
                 GameObject.Find("PickItem").SetActive(false);
                 objectToPickup.GetComponent<TPSA_PickObject>().attackBtn.SetActive(true);
                 PWController.aimBtn.SetActive(true);

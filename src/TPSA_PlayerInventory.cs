@@ -145,8 +145,8 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 	/// <summary>
 	/// Swaps contents between the moving slot and the target. The target's values are copied first
 	/// because its slot is overwritten before the old position is filled. The list is chosen by the
-	/// moving item's type, so both slots must be in the same list. Locked, Empty and Active stay
-	/// with the slot.
+	/// moving item's type, so both slots must be in the same list. Locked, Empty and the count's
+	/// text go with the contents; Active stays with the slot.
 	/// </summary>
 	public void MoveItem(TPSA_InventoryItem target) {
 		if (IsMovingItem == false)
@@ -160,6 +160,9 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 		Texture oldTexture = target.InventoryImage;
 		int oldId = target.Id;
 		int oldQtd = target.Qtd;
+		bool oldEmpty = target.Empty;
+		bool oldLocked = target.Locked;
+		string oldQtdText = target.ItemQtd.text;
 		if (movingItem.Type != TPSA_Object.Type.Weapon) {
 			Items [target.Position].Name = movingItem.Name;
 			Items [target.Position].Desciption = movingItem.Desciption;
@@ -167,6 +170,9 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 			Items [target.Position].InventoryImage = movingItem.InventoryImage;
 			Items [target.Position].Id = movingItem.Id;
 			Items [target.Position].Qtd = movingItem.Qtd;
+			Items [target.Position].Empty = movingItem.Empty;
+			Items [target.Position].Locked = movingItem.Locked;
+			Items [target.Position].ItemQtd.text = movingItem.ItemQtd.text;
 			Items [target.Position].isMoving = false;
 			Items [oldpos].Name = oldName;
 			Items [oldpos].Desciption = oldDescr;
@@ -174,6 +180,9 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 			Items [oldpos].InventoryImage = oldTexture;
 			Items [oldpos].Id = oldId;
 			Items [oldpos].Qtd = oldQtd;
+			Items [oldpos].Empty = oldEmpty;
+			Items [oldpos].Locked = oldLocked;
+			Items [oldpos].ItemQtd.text = oldQtdText;
 			Items [oldpos].isMoving = false;
 		} else {
 			Weapons [target.Position].Name = movingItem.Name;
@@ -182,6 +191,9 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 			Weapons[target.Position].InventoryImage = movingItem.InventoryImage;
 			Weapons[target.Position].Id = movingItem.Id;
 			Weapons[target.Position].Qtd = movingItem.Qtd;
+			Weapons[target.Position].Empty = movingItem.Empty;
+			Weapons[target.Position].Locked = movingItem.Locked;
+			Weapons[target.Position].ItemQtd.text = movingItem.ItemQtd.text;
 			Weapons[target.Position].isMoving = false;
 			Weapons[oldpos].Name = oldName;
 			Weapons[oldpos].Desciption = oldDescr;
@@ -189,6 +201,9 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 			Weapons[oldpos].InventoryImage = oldTexture;
 			Weapons[oldpos].Id = oldId;
 			Weapons[oldpos].Qtd = oldQtd;
+			Weapons[oldpos].Empty = oldEmpty;
+			Weapons[oldpos].Locked = oldLocked;
+			Weapons[oldpos].ItemQtd.text = oldQtdText;
 			Weapons[oldpos].isMoving = false;
 		}
 		oldName = null;

@@ -273,13 +273,15 @@ public class PlayerTests : Play
     public void WalkingIntoALowObstacleVaultsOrStepsUpThroughTheJumpState(TPSA_Jump.Type type)
     {
         StartLevel(2);
-        GameObject obstacle = Scenes.Make("Obstacle", null, new Vector3(0f, 0f, 0.95f), typeof(TPSA_JumpObject));
+        Player.transform.forward = Vector3.right;
+        GameObject obstacle = Scenes.Make("Obstacle", null, new Vector3(0.95f, 0f, 0f), typeof(TPSA_JumpObject));
         Scenes.Box(obstacle, Vector3.one, false);
         obstacle.GetComponent<TPSA_JumpObject>().JumpType = type;
         Frames(1);
         Assert.True(Anim.GetBool(type.ToString()));
         State("Jump", 0, 0.05f);
         Assert.False(Anim.GetBool(type.ToString()));
+        Near(Vector3.right, Player.transform.forward);
         Assert.Equal(0.15f, Controller.PCollider.height);
         State("Jump", 0, 0.7f);
         Assert.Equal(2f, Controller.PCollider.height);
@@ -331,14 +333,16 @@ public class PlayerTests : Play
     }
 
     [Fact]
-    public void TheInventoryShowsWithIAndTwoClicksSwapTwoItems()
+    public void TheInventoryShowsWithIClicksMoveItemsAndTheRifleFillsAWeaponSlot()
     {
         StartLevel(2);
         PickUp("Bandage");
         PickUp("Grenades");
+        PickUp("Rifle");
         TPSA_PlayerInventory inventory = Controller.PInventory;
         TPSA_InventoryItem first = inventory.Items[0];
         TPSA_InventoryItem second = inventory.Items[1];
+        TPSA_InventoryItem third = inventory.Items[2];
         Press(KeyCode.I);
         Assert.True(inventory.LeftUpPanel.activeSelf && first.InventoryImageObj.enabled);
         Assert.False(Controller.CanControll);
@@ -347,8 +351,16 @@ public class PlayerTests : Play
         Assert.True(first.isMoving && inventory.IsMovingItem);
         Assert.Equal("Bandage", inventory.ItemDescriptionName.text);
         second.OnPointerClick(new PointerEventData());
-        Assert.Equal(new object[] { "Grenades", 3, "Bandage", 2 }, new object[] { first.Name, first.Qtd, second.Name, second.Qtd });
+        Assert.Equal(new object[] { "Grenades", 3, "3", "Bandage", 2, "2" }, new object[] { first.Name, first.Qtd, first.ItemQtd.text, second.Name, second.Qtd, second.ItemQtd.text });
         Assert.False(inventory.IsMovingItem);
+        second.OnPointerClick(new PointerEventData());
+        third.OnPointerClick(new PointerEventData());
+        Frames(1);
+        Assert.True(third.InventoryImageObj.enabled && !second.InventoryImageObj.enabled && second.Empty);
+        Assert.Equal(new[] { "Bandage", "2", "" }, new[] { third.Name, third.ItemQtd.text, second.ItemQtd.text });
+        TPSA_InventoryItem rifle = inventory.Weapons[0];
+        Assert.True(rifle.InventoryImageObj.enabled && !rifle.Locked);
+        Assert.Equal(new object[] { 2, "Rifle", "Rifle for the road." }, new object[] { rifle.Id, rifle.Name, rifle.Desciption });
         Press(KeyCode.I);
         Assert.False(inventory.LeftUpPanel.activeSelf);
         Assert.True(Controller.CanControll);
