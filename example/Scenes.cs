@@ -210,6 +210,7 @@ public static class Scenes
         playerCamera.AimTarget = aimTarget.transform;
 
         TPSA_PlayerController controller = player.GetComponent<TPSA_PlayerController>();
+        controller.PAnimator = player.GetComponent<Animator>();
         controller.WalkableLayer = 1 << GroundLayer;
         controller.PredictionLine = Make("Prediction", player.transform, typeof(LineRenderer)).GetComponent<LineRenderer>();
         Health health = player.GetComponent<Health>();

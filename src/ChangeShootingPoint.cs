@@ -20,6 +20,8 @@ public class ChangeShootingPoint : MonoBehaviour
     bool dropped;
     bool destroyed;
     float r;
+    // The frame the truck last moved in. However many enemies ride it, it moves once a frame.
+    static int truckMovedFrame;
     void Start()
     {
         agent = GetComponent<UnityEngine.AI.NavMeshAgent>();
@@ -94,6 +96,11 @@ public class ChangeShootingPoint : MonoBehaviour
             }
             return;
         }
+        if (truckMovedFrame == Time.frameCount)
+        {
+            return;
+        }
+        truckMovedFrame = Time.frameCount;
 
         truck.transform.LookAt(end.transform);
         // The truck moves at 1 unit per second.

@@ -131,9 +131,7 @@ public class TPSA_PlayerController : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        // The test is on PAnimator, not AimController. AimController is fetched only while the
-        // animator is unassigned, so an inspector-set animator leaves AimController unset here.
-        if (PAnimator == null)
+        if (AimController == null)
         {
             AimController = this.gameObject.GetComponent<TPSA_AimController>();
         }
@@ -175,11 +173,11 @@ public class TPSA_PlayerController : MonoBehaviour
     }
     void Update()
     {
-        // Health reaching zero by any route marks death here. After that, Update only disables
+        // Health reaching zero by any route runs Die here. After that, Update only disables
         // camera control and the arm IK each frame.
         if (Health <= 0)
         {
-            IsDead = true;
+            Die();
         }
         if (IsDead)
         {
@@ -439,7 +437,7 @@ public class TPSA_PlayerController : MonoBehaviour
             }
             else if (CurrentSpeed > 0)
             {
-                turnSpeed = -CurrentSpeed;
+                turnSpeed = CurrentSpeed;
             }
             else
             {
@@ -460,9 +458,7 @@ public class TPSA_PlayerController : MonoBehaviour
 
             rot = new Quaternion(PTransform.rotation.x, PCamera.MCamera.rotation.y, PTransform.rotation.z, PCamera.MCamera.rotation.w);
 
-            // Slerp factor example: base 4.5 plus turnSpeed. A negative CurrentSpeed makes
-            // turnSpeed positive, while a positive speed makes it negative and slows the turn.
-            // Each non-zero branch gives turnSpeed = −CurrentSpeed.
+            // Slerp factor example: base 4.5 plus turnSpeed, the size of CurrentSpeed.
             PTransform.rotation = Quaternion.Slerp(PTransform.rotation, rot, Time.deltaTime * (4.5f + turnSpeed));
         }
         // Roll and pitch are always zeroed, so the capsule stays upright whatever the blend

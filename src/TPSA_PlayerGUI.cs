@@ -93,7 +93,7 @@ public class TPSA_PlayerGUI : MonoBehaviour {
         HealthCircle.color = Color.Lerp(start, end, Health0);
 		if (Bullets.enabled) {
 			ShowBullets ();
-		}else {
+		}else if (WeaponBullets.Length > 0) {
 			WeaponBulletsSource.texture = WeaponBullets [0];
 		}
 	}
@@ -116,7 +116,8 @@ public class TPSA_PlayerGUI : MonoBehaviour {
 		PickupMessage.enabled = true;
 		PickupMessageTexture.texture = tex;
 		PickupMessageObjectName.text = name;
-		// The notice hides itself two seconds after each call.
+		// The notice hides itself two seconds after the latest call.
+		StopAllCoroutines();
 		StartCoroutine(showPickupMessage());
 	}
 	IEnumerator showPickupMessage() {

@@ -252,7 +252,7 @@ public class TPSA_WeaponController : MonoBehaviour
                 if (CurrentSelectedWeapon != null && CurrentSelectedWeapon.Crosshair != null)
                     crosshairToDraw = CurrentSelectedWeapon.Crosshair;
 
-                GUI.color = new Color(GUI.color.r, GUI.color.b, GUI.color.g, 0.5f);
+                GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, 0.5f);
 	            // Centred square. For example, size 100 on a 1920x1080 screen gives a rect at
 	            // (910, 490). The screen halves use integer division.
 	            GUI.DrawTexture (new Rect (Screen.width / 2 - crosshairCurretSize * 0.5f, Screen.height / 2 - crosshairCurretSize * 0.5f, crosshairCurretSize, crosshairCurretSize), crosshairToDraw, ScaleMode.ScaleToFit, true, 0);
@@ -350,9 +350,11 @@ public class TPSA_WeaponController : MonoBehaviour
         }
         else
         {
-            // With nothing selected, cycling forward starts at slot 0, and it selects only if that
-            // slot is owned.
-            SelectWeaponByIndex(0);
+            // With nothing selected, cycling forward selects the first owned slot.
+            for (int i = 0; i < Weapons.Length && !HasWeaponSelected(); i++)
+            {
+                SelectWeaponByIndex(i);
+            }
         }
     }
 
@@ -408,7 +410,10 @@ public class TPSA_WeaponController : MonoBehaviour
         }
         else
         {
-            SelectWeaponByIndex(Weapons.Length - 1);
+            for (int i = Weapons.Length - 1; i >= 0 && !HasWeaponSelected(); i--)
+            {
+                SelectWeaponByIndex(i);
+            }
         }
     }
 
@@ -728,10 +733,8 @@ public class TPSA_WeaponController : MonoBehaviour
 
     public void UseBulletBox ()
     {
-        // Refills the magazine to 30 and takes the rounds added out of MaxBullets. For example, 12
-        // left gives MaxBullets minus 18 and BulletsLeft 30.
-        CurrentSelectedWeapon.MaxBullets -=  30 - CurrentSelectedWeapon.BulletsLeft;
-        CurrentSelectedWeapon.BulletsLeft = 30;
+        // Refills the magazine to its capacity, MaxBullets.
+        CurrentSelectedWeapon.BulletsLeft = CurrentSelectedWeapon.MaxBullets;
     }
 
     public bool UseBulletBox (int WeaponId)
@@ -741,7 +744,7 @@ public class TPSA_WeaponController : MonoBehaviour
         {
             if (Weapons[i].WeaponId == WeaponId && Weapons[i].HasWeapon)
             {
-                Weapons[i].BulletsLeft = CurrentSelectedWeapon.MaxBullets;
+                Weapons[i].BulletsLeft = Weapons[i].MaxBullets;
                 return true;
             }
         }
@@ -904,10 +907,12 @@ public class TPSA_WeaponController : MonoBehaviour
             Ray ray = PController.PCamera.CameraObject.ViewportPointToRay (new Vector3 (0.5f + UnityEngine.Random.Range (-CurrentSelectedWeapon.Accuracy, CurrentSelectedWeapon.Accuracy), 0.5f + UnityEngine.Random.Range (-CurrentSelectedWeapon.Accuracy, CurrentSelectedWeapon.Accuracy), 0));
             RaycastHit hit;
 
-            Debug.DrawRay(CurrentSelectedWeapon.MuzzleFlashPosition.position, CurrentSelectedWeapon.MuzzleFlashPosition.forward, Color.red);
+            // The shot leaves along the muzzle's forward, turned by the ray's spread off the view's centre.
+            Vector3 direction = CurrentSelectedWeapon.MuzzleFlashPosition.forward + ray.direction - PController.PCamera.CameraObject.transform.forward;
+            Debug.DrawRay(CurrentSelectedWeapon.MuzzleFlashPosition.position, direction, Color.red);
 
             // Check if the raycast hit something.
-            if (Physics.Raycast(CurrentSelectedWeapon.MuzzleFlashPosition.position, CurrentSelectedWeapon.MuzzleFlashPosition.forward, out hit, CurrentSelectedWeapon.ShootRange))
+            if (Physics.Raycast(CurrentSelectedWeapon.MuzzleFlashPosition.position, direction, out hit, CurrentSelectedWeapon.ShootRange))
             {
                 // Get the hit direction third person style.
                 Vector3 hitDeriction = -(hit.point - CurrentSelectedWeapon.MuzzleFlashPosition.position).normalized;

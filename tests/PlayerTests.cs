@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -66,6 +67,15 @@ public class PlayerTests : Play
         Assert.Equal(7, Controller.WeaponId);
         Press(KeyCode.Alpha1);
         Assert.Equal(2, Controller.WeaponId);
+        Weapons.Weapons[0].HasWeapon = false;
+        Weapons.Weapons[3].HasWeapon = false;
+        Press(KeyCode.Alpha2);
+        Assert.Equal(0, Controller.WeaponId);
+        Press(KeyCode.Alpha1);
+        Assert.Equal(2, Controller.WeaponId);
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Alpha2);
+        Assert.Equal(2, Controller.WeaponId);
     }
 
     [Fact]
@@ -102,6 +112,9 @@ public class PlayerTests : Play
         Assert.Equal(Enemy.transform, Obj("Blood(Clone)").transform.parent);
         Assert.Equal(Enemy.transform, Obj("Sound Hit flesh").transform.parent);
         Assert.Equal(Weapons.CurrentSelectedWeapon.MuzzleFlashPosition, Obj("MuzzleFlash(Clone)").transform.parent);
+        Weapons.CurrentSelectedWeapon.BulletPerShot = 3;
+        Fire(0.1f);
+        Assert.Equal(5, Enemy.transform.Cast<Transform>().Where(t => t.name == "Blood(Clone)").Select(t => t.position).Distinct().Count());
     }
 
     [Fact]
@@ -135,7 +148,10 @@ public class PlayerTests : Play
         Run(0.2f);
         Assert.False(Controller.IsReloading);
         Assert.Equal(30, Weapons.CurrentSelectedWeapon.BulletsLeft);
-        Assert.Equal(28, Weapons.CurrentSelectedWeapon.MaxBullets);
+        Assert.Equal(30, Weapons.CurrentSelectedWeapon.MaxBullets);
+        Weapons.Weapons[3].BulletsLeft = 0;
+        Assert.True(Weapons.UseBulletBox(7));
+        Assert.Equal(3, Weapons.Weapons[3].BulletsLeft);
     }
 
     [Fact]
@@ -429,12 +445,19 @@ public class PlayerTests : Play
     }
 
     [Fact]
-    public void DamageIsRefusedWhileTheHitStatePlays()
+    public void DamageIsRefusedWhileTheHitStatePlaysAndALethalHitInAVaultStillKills()
     {
         StartLevel(2);
         State("Hit");
         Player.GetComponent<ApplyDamage>().CreateDamage(new TPSA_Damage { Damage = 10f });
         Assert.Equal(100f, Controller.Health);
+        State("Idle");
+        Scenes.Box(Scenes.Make("Obstacle", null, new Vector3(0f, 0f, 0.95f), typeof(TPSA_JumpObject)), Vector3.one, false);
+        Frames(1);
+        Assert.True(Anim.GetBool("JumpOver"));
+        Player.GetComponent<ApplyDamage>().CreateDamage(new TPSA_Damage { Damage = 100f });
+        Frames(1);
+        Assert.True(Controller.IsDead && Controller.die && Anim.GetBool("die"));
     }
 
     [Fact]

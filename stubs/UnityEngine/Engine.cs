@@ -38,7 +38,7 @@ namespace UnityEngine
         /// </summary>
         public static void Step(float seconds)
         {
-            frame++;
+            Time.frameCount = ++frame;
             Time.unscaledDeltaTime = seconds;
             Time.realtimeSinceStartup += seconds;
             float delta = seconds * Time.timeScale;
@@ -240,6 +240,20 @@ namespace UnityEngine
             if (Advance(routine))
             {
                 routines.Add(routine);
+            }
+        }
+
+        /// <summary>
+        /// The owner's coroutines end before their next step.
+        /// </summary>
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (Routine routine in routines)
+            {
+                if (routine.owner == owner)
+                {
+                    routine.owner = null;
+                }
             }
         }
 
