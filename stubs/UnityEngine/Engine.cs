@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
         static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         static int awakeHeld;
-        static int frame;
+        internal static int frame;
         static float fixedTimeLeft;
         static string sceneToLoad;
         static AsyncOperation sceneLoad;
@@ -38,7 +38,7 @@ namespace UnityEngine
         /// </summary>
         public static void Step(float seconds)
         {
-            Time.frameCount = ++frame;
+            frame++;
             Time.unscaledDeltaTime = seconds;
             Time.realtimeSinceStartup += seconds;
             float delta = seconds * Time.timeScale;
