@@ -224,10 +224,10 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 			// Each row has ItemsPerLine + 1 slots spaced 92 apart, and rows step 70 down after j
 			// == 5; with defaults that is 18 slots, x from 9 to 469 and y at -10, -80 and -150.
 			for (int j = 0; j < (ItemsPerLine + 1); j++) {
-				GameObject go = Instantiate (SlotPrefab) as GameObject;
+				GameObject go = Instantiate (SlotPrefab);
 				go.transform.SetParent (ItemsList.transform);
-				go.GetComponent<RectTransform>().localPosition = new Vector3 ((float)x, (float)y, 0.0f);
-				TPSA_InventoryItem inv = go.AddComponent(typeof(TPSA_InventoryItem)) as TPSA_InventoryItem;
+				go.GetComponent<RectTransform>().localPosition = new Vector3 (x, y, 0.0f);
+				TPSA_InventoryItem inv = go.AddComponent<TPSA_InventoryItem>();
 				inv.Name = "Item";
 				inv.Locked = true;
 				inv.Active = true;
@@ -272,10 +272,10 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 			for (int j = 0; j < (ItemsPerLine + 1); j++) {
 				if (cnt + 1 >= Weaponscnt)
 					break;
-				GameObject go = Instantiate (SlotPrefab) as GameObject;
+				GameObject go = Instantiate (SlotPrefab);
 				go.transform.SetParent (WeaponsList.transform);
-				go.GetComponent<RectTransform>().localPosition = new Vector3 ((float)x, (float)y, 0.0f);
-				TPSA_InventoryItem inv = go.AddComponent(typeof(TPSA_InventoryItem)) as TPSA_InventoryItem;
+				go.GetComponent<RectTransform>().localPosition = new Vector3 (x, y, 0.0f);
+				TPSA_InventoryItem inv = go.AddComponent<TPSA_InventoryItem>();
 				inv.Name = "Item";
 				inv.Locked = true;
 				inv.Active = true;

@@ -645,7 +645,7 @@ public class TPSA_WeaponController : MonoBehaviour
         CurrentSelectedWeapon.MuzzleFlashPosition.transform.localRotation *= Quaternion.Euler (0, 0, UnityEngine.Random.Range (0, 360));
         Quaternion muzzleFlashRotation = CurrentSelectedWeapon.MuzzleFlashPosition.transform.rotation;
         Vector3 muzzleFlashPosition = CurrentSelectedWeapon.MuzzleFlashPosition.transform.position;
-        GameObject muzzleFlash = Instantiate (CurrentSelectedWeapon.MuzzleFlash, muzzleFlashPosition, muzzleFlashRotation) as GameObject;
+        GameObject muzzleFlash = Instantiate (CurrentSelectedWeapon.MuzzleFlash, muzzleFlashPosition, muzzleFlashRotation);
         // Parented so that the flash follows the muzzle while it plays.
         TPSA_Utils.SetParentToObject (muzzleFlash, CurrentSelectedWeapon.MuzzleFlashPosition);
     }
@@ -660,7 +660,7 @@ public class TPSA_WeaponController : MonoBehaviour
 
         // Spawned 0.2 above the weapon with a random spin. The prefab needs a Rigidbody for the
         // sideways push.
-        GameObject go = Instantiate (CurrentSelectedWeapon.Capsule, CurrentSelectedWeapon.Weapon.position + new Vector3 (0, 0.2f, 0), UnityEngine.Random.rotation) as GameObject;
+        GameObject go = Instantiate (CurrentSelectedWeapon.Capsule, CurrentSelectedWeapon.Weapon.position + new Vector3 (0, 0.2f, 0), UnityEngine.Random.rotation);
         if (CurrentSelectedWeapon.CapsulePosition == null)
         {
             // Without a CapsulePosition, the weapon's own right axis sets the ejection direction.
@@ -860,7 +860,7 @@ public class TPSA_WeaponController : MonoBehaviour
         Quaternion direction = Quaternion.FromToRotation (Vector3.up, hit.normal);
         Vector3 position = hit.point;
 
-        GameObject energyParticle = Instantiate (particle, position, direction) as GameObject;
+        GameObject energyParticle = Instantiate (particle, position, direction);
         energyParticle.transform.parent = hit.transform;
 
         return energyParticle;
@@ -999,7 +999,7 @@ public class TPSA_WeaponController : MonoBehaviour
             RaycastHit hit;
             Physics.Raycast (ray, out hit, CurrentSelectedWeapon.ShootRange);
 
-            GameObject go = Instantiate (CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation) as GameObject;
+            GameObject go = Instantiate (CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation);
 
             TPSA_PhysicsFireObject physicsFireObject = go.GetComponent<TPSA_PhysicsFireObject> ();
             physicsFireObject.DamageInformation = damageInformation;
@@ -1031,7 +1031,7 @@ public class TPSA_WeaponController : MonoBehaviour
         
         // This projectile is not stored in physicsObjects, so FixedUpdate never pushes it; its
         // whole flight comes from the single impulse below.
-        GameObject go = Instantiate (CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation) as GameObject;
+        GameObject go = Instantiate (CurrentSelectedWeapon.PhysicsFireObject, CurrentSelectedWeapon.PhysicsFireObjectPosition.position, CurrentSelectedWeapon.PhysicsFireObjectPosition.rotation);
         
         TPSA_PhysicsFireObject physicsFireObject = go.GetComponent<TPSA_PhysicsFireObject> ();
         physicsFireObject.DamageInformation = damageInformation;
