@@ -474,22 +474,22 @@ public class TPSA_PlayerController : MonoBehaviour
 
         // The raw axis is stored before smoothing, so rotation and evade logic react to input
         // without the lerp lag.
-        float yoyo = ControlFreak2.CF2Input.GetAxis("Vertical");
-        currentVerticalInput = yoyo;
-        if (yoyo != 0)
+        float vertical = ControlFreak2.CF2Input.GetAxis("Vertical");
+        currentVerticalInput = vertical;
+        if (vertical != 0)
         {
-            yoyo = Mathf.Clamp(yoyo, Min, Max);
+            vertical = Mathf.Clamp(vertical, Min, Max);
         }
 
-        float xaxi = ControlFreak2.CF2Input.GetAxis("Horizontal");
-        currentHorizontalInput = xaxi;
-        if (xaxi != 0)
+        float horizontal = ControlFreak2.CF2Input.GetAxis("Horizontal");
+        currentHorizontalInput = horizontal;
+        if (horizontal != 0)
         {
-            xaxi = Mathf.Clamp(xaxi, Min, Max);
+            horizontal = Mathf.Clamp(horizontal, Min, Max);
         }
         if (!CanTurn)
         {
-            if (yoyo != 0)
+            if (vertical != 0)
             {
                 // Turbo eases the speed toward the cap of 3 at a slow rate of 0.016 per frame, and
                 // only when moving forward with almost no sideways speed. Otherwise speed follows
@@ -500,7 +500,7 @@ public class TPSA_PlayerController : MonoBehaviour
                 }
                 else
                 {
-                    CurrentSpeed = Mathf.Lerp(CurrentSpeed, yoyo, 0.09f);
+                    CurrentSpeed = Mathf.Lerp(CurrentSpeed, vertical, 0.09f);
                 }
             }
             else
@@ -521,11 +521,11 @@ public class TPSA_PlayerController : MonoBehaviour
         else
         {       
             // While turning in place, speed takes the raw axis with no smoothing.
-            CurrentSpeed = yoyo;
+            CurrentSpeed = vertical;
         }
-        if (xaxi != 0)
+        if (horizontal != 0)
         {
-            CurrentHorizontalSpeed = Mathf.Lerp(CurrentHorizontalSpeed, xaxi, 0.09f);
+            CurrentHorizontalSpeed = Mathf.Lerp(CurrentHorizontalSpeed, horizontal, 0.09f);
         }
         else
         {
@@ -577,21 +577,21 @@ public class TPSA_PlayerController : MonoBehaviour
 
     private void FallLand()
     {
-        bool stat = false;
+        bool falling = false;
         // Rolls and slides are not treated as falls even when the ground check fails. Their low
         // collider can lift the capsule probe off the ground.
         if (!IsGrounded && this.currentStateInfoTag(0) != RollHashTag && this.currentStateInfoTag(0) != SlideHashTag)
         {
             landed = false;
-            stat = true;
+            falling = true;
         }
-        if (stat && !wasFalling)
+        if (falling && !wasFalling)
         {
             wasFalling = true;
         }
-        if (PAnimator.GetBool("Fall") != stat)
+        if (PAnimator.GetBool("Fall") != falling)
         {
-            PAnimator.SetBool("Fall", stat);
+            PAnimator.SetBool("Fall", falling);
         }
         // The landing handshake sets Land once, then clears it and wasFalling when the Land-tagged
         // state is entered. wasFalling blocks aiming and interaction until then.
@@ -827,15 +827,15 @@ public class TPSA_PlayerController : MonoBehaviour
                 {
                     // When standing in cover, aiming is only allowed at a cover edge, where
                     // reachCoverLimit is set. Crouched cover can aim anywhere.
-                    bool joga = true;
+                    bool canAimInCover = true;
                     if (!IsCrouched)
                     {
                         if (!reachCoverLimit)
                         {
-                            joga = false;
+                            canAimInCover = false;
                         }
                     }
-                    if (joga)
+                    if (canAimInCover)
                     {
                         if (!IsAimedInCover)
                         {
@@ -1298,15 +1298,11 @@ public class TPSA_PlayerController : MonoBehaviour
 
         Vector3 stepGravity = physicsTimestep * physicsTimestep * gravity;
 
-        // grab the target velocity from our timestep formula
-        Vector3 targetPos = targetPosition;
-        Vector3 startingPos = startingPosition;
-
         // Solves the discrete step formula below for the velocity that reaches the target after
         // totalTime steps. Example at 50 Hz with lob 0.75: totalTime is 50 * 0.75 = 37.5 steps, so
         // a higher lob gives a longer, higher arc. The division by physicsTimestep afterwards
         // turns the per-step displacement into units per second.
-        Vector3 velocity = ((startingPos + (totalTime * totalTime + totalTime) * stepGravity / 2f - targetPos) * -1f) / totalTime;
+        Vector3 velocity = ((startingPosition + (totalTime * totalTime + totalTime) * stepGravity / 2f - targetPosition) * -1f) / totalTime;
 
         // adjust the velocity according to the physics timestep
         velocity /= physicsTimestep;
@@ -1343,8 +1339,8 @@ public class TPSA_PlayerController : MonoBehaviour
 
             if (CurrentSpeed > 0.4f)
             {
-                GameObject gmPPO = hit.collider.gameObject;
-                if (gmPPO == null) {
+                GameObject hitObject = hit.collider.gameObject;
+                if (hitObject == null) {
                     return;
                 }
 
@@ -1534,19 +1530,19 @@ public class TPSA_PlayerController : MonoBehaviour
             return;
         }
 
-        bool joga = checkOrPassOverObstacle();
+        bool canPassOver = checkOrPassOverObstacle();
 
-        if (!joga)
+        if (!canPassOver)
         {
             return;
         }
 
         processCharRotation = false;
-        isPassingOver = joga;
+        isPassingOver = canPassOver;
 
         // jumpType holds an enum name, such as JumpOver, StepUp or JumpWall, that is also an
         // Animator bool parameter. Before any jump is found it is the empty string.
-        PAnimator.SetBool(jumpType, joga);
+        PAnimator.SetBool(jumpType, canPassOver);
         IsInCover = false;
     }
 
@@ -1569,9 +1565,6 @@ public class TPSA_PlayerController : MonoBehaviour
         //Define player points
         setPlayerPoints();
 
-        Vector3 pDownHigh = pTop;
-        Vector3 pDownLow = pDown;
-        Vector3 pMid = pMiddle;
         Vector3 middle = PTransform.position + new Vector3(0, 0.5f, 0);
 
         // A vault needs a TPSA_JumpObject within 1 at knee height. JumpOver and StepUp also need
@@ -1597,31 +1590,31 @@ public class TPSA_PlayerController : MonoBehaviour
             {
                 Transform otherObjectTransform = hit.transform;
                 float oHeight = otherObjectTransform.lossyScale.y;
-                float oHeight2 = oHeight / 2;
+                float oHalfHeight = oHeight / 2;
                 // Example target height: with a player scale of 1 and an object scale of 2, the
                 // base is pos.y + 0.5 − 1. A margin of 1.0, 0.2 or 4.6 is then added, depending on
                 // the jump type.
-                jumpHeight = midPointHeight - oHeight2;
+                jumpHeight = midPointHeight - oHalfHeight;
                 jumpHeight = PTransform.position.y + jumpHeight;
                 jumpType = jump;
 
-                bool hitResult1 = Physics.Raycast(pMid, PTransform.forward, out _, obstacleDistanceCheck);
+                bool middleBlocked = Physics.Raycast(pMiddle, PTransform.forward, out _, obstacleDistanceCheck);
                 
-                if (!hitResult1 && jumpType == "JumpOver")
+                if (!middleBlocked && jumpType == "JumpOver")
                 {
                     jumpHeight += 1.0f;
                     PTransform.forward = -hit.normal;
                     return true;
                 }
-                if (!hitResult1 && jumpType == "StepUp")
+                if (!middleBlocked && jumpType == "StepUp")
                 {
                     jumpHeight += 0.2f;
                     PTransform.forward = -hit.normal;
                     return true;
                 }
 
-                bool hitResult2 = Physics.Raycast(pDownHigh, PTransform.forward, out _, obstacleDistanceCheck);
-                if (!hitResult2 && hitResult1 && jumpType == "JumpWall")
+                bool topBlocked = Physics.Raycast(pTop, PTransform.forward, out _, obstacleDistanceCheck);
+                if (!topBlocked && middleBlocked && jumpType == "JumpWall")
                 {
                     jumpHeight += 4.6f;
                     PTransform.forward = -hit.normal;
@@ -1926,14 +1919,12 @@ public class TPSA_PlayerController : MonoBehaviour
 
     private int currentStateInfoTag(int layer)
     {
-        int tag = PAnimator.GetCurrentAnimatorStateInfo(layer).tagHash;
-        return tag;
+        return PAnimator.GetCurrentAnimatorStateInfo(layer).tagHash;
     }
 
     private float currentAnimationTime(int layer)
     {
-        float timer = PAnimator.GetCurrentAnimatorStateInfo(layer).normalizedTime;
-        return timer;
+        return PAnimator.GetCurrentAnimatorStateInfo(layer).normalizedTime;
     }
 
     public void HitEnemyWithMelee(GameObject gm, RaycastHit hit)
@@ -1994,7 +1985,7 @@ public class TPSA_PlayerController : MonoBehaviour
 
             // Jitter of 0.2 is added before the sign of z is taken. Hits from near the side
             // therefore pick front or back at random.
-            dirHit = dirHit + (UnityEngine.Random.insideUnitSphere * 0.2f);
+            dirHit = dirHit + (Random.insideUnitSphere * 0.2f);
             dirHit.y = 0;
             dirHit = dirHit.normalized;
             float z = dirHit.z;
