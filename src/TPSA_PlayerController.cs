@@ -1819,7 +1819,7 @@ public class TPSA_PlayerController : MonoBehaviour
 
         // Healing starts only below max health with at least one bandage. The bandage is used at
         // 53% of the layer-2 Heal state.
-        TPSA_InventoryItem bandage = PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0);
+        TPSA_InventoryItem bandage = PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0);
         if (bandage == null || bandage.Qtd <= 0)
         {
             return;
@@ -1850,7 +1850,7 @@ public class TPSA_PlayerController : MonoBehaviour
 
     private void UseBandage()
     {
-        TPSA_InventoryItem bandage = PInventory.GetIInventoryItemByType(TPSA_Object.Type.Bandage, 0);
+        TPSA_InventoryItem bandage = PInventory.GetInventoryItemByType(TPSA_Object.Type.Bandage, 0);
         if (bandage == null || bandage.Qtd <= 0)
         {
             return;

@@ -261,16 +261,16 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 
 		Weapons = new List<TPSA_InventoryItem>();
 		int cnt = 0;
-		int Weaponscnt = PController.PWController.Weapons.Length;
+		int weaponsCount = PController.PWController.Weapons.Length;
 		x = 9;
 		y = -10;
 		for (int i = 0; i < NumberOfLines; i++) {
 			// Slots stop one short of the weapon array length, e.g. 4 weapons make 3 slots, and
 			// are still capped by the grid.
-			if (cnt + 1 >= Weaponscnt)
+			if (cnt + 1 >= weaponsCount)
 				break;
 			for (int j = 0; j < (ItemsPerLine + 1); j++) {
-				if (cnt + 1 >= Weaponscnt)
+				if (cnt + 1 >= weaponsCount)
 					break;
 				GameObject go = Instantiate (SlotPrefab);
 				go.transform.SetParent (WeaponsList.transform);
@@ -406,7 +406,7 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 	/// <summary>
 	/// pos must be within the chosen list, since the List indexer throws otherwise.
 	/// </summary>
-	public TPSA_InventoryItem GetIInventorytemByPosition(int pos, bool weapon = false) {
+	public TPSA_InventoryItem GetInventoryItemByPosition(int pos, bool weapon = false) {
 		if (weapon == false) {
 			if (Items [pos] != null) {
 				return Items [pos];
@@ -422,7 +422,7 @@ public class TPSA_PlayerInventory : MonoBehaviour {
 	/// An id of 0 or less matches any id of the type; the first match is returned, empty slots
 	/// included.
 	/// </summary>
-	public TPSA_InventoryItem GetIInventoryItemByType(TPSA_Object.Type type, int id = 0) {
+	public TPSA_InventoryItem GetInventoryItemByType(TPSA_Object.Type type, int id = 0) {
 		int cnt = Items.Count;
 		if (cnt > 0) {
 		foreach (TPSA_InventoryItem inv in Items) {

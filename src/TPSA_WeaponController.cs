@@ -201,7 +201,7 @@ public class TPSA_WeaponController : MonoBehaviour
             // The inventory lookup is cached and only redone when the selected weapon id changes.
             if(inventoryItem == null || inventoryItem.Id != CurrentSelectedWeapon.WeaponId)
             {
-                inventoryItem = PController.PInventory.GetIInventoryItemByType(TPSA_Object.Type.BulletBox, CurrentSelectedWeapon.WeaponId);
+                inventoryItem = PController.PInventory.GetInventoryItemByType(TPSA_Object.Type.BulletBox, CurrentSelectedWeapon.WeaponId);
             }
             
             // If it founded we update
