@@ -13,7 +13,7 @@ public class ApplyDamage : MonoBehaviour
     private Slider healthBar;
     private GameObject healthPivot;
     private Image bloodImage;
-    private float inititalHealth;
+    private float initialHealth;
     private void Start()
     {
         if (pController)
@@ -25,7 +25,7 @@ public class ApplyDamage : MonoBehaviour
         {
             // Starting health is kept so the bar shows a fraction: 150 health hit for 100 scales
             // to 50/150 ≈ 0.33.
-            inititalHealth = hController.health;
+            initialHealth = hController.health;
             healthPivot = hController.healthBar;
         }
     }
@@ -45,7 +45,7 @@ public class ApplyDamage : MonoBehaviour
             if (hController.health > 0)
             {
                 hController.health -= dmg.Damage;
-                healthPivot.transform.localScale = new Vector3(hController.health / inititalHealth, 1, 1.52f);
+                healthPivot.transform.localScale = new Vector3(hController.health / initialHealth, 1, 1.52f);
                 if (hController.health <= 0)
                 {
                     hController.Dead();

@@ -50,7 +50,7 @@ public class CarSpotReached : MonoBehaviour
 
     private void Fade()
     {
-        GameObject x = Instantiate(fadeObj, transform.position, transform.rotation);
-        Destroy(x, 2);
+        GameObject fade = Instantiate(fadeObj, transform.position, transform.rotation);
+        Destroy(fade, 2);
     }
 }

@@ -19,7 +19,6 @@ public class ChangeShootingPoint : MonoBehaviour
     public GameObject truckStartingPoint;
     bool dropped;
     bool destroyed;
-    float r;
     // The frame the truck last moved in. However many enemies ride it, it moves once a frame.
     static int truckMovedFrame;
     void Start()
@@ -148,8 +147,7 @@ public class ChangeShootingPoint : MonoBehaviour
     private void JumpScene()
     {
         // The rider jumps after 1 to 3 s, and the truck heads back after 5 s.
-        r = Random.Range(1f, 3f);
-        StartCoroutine(Wait(r));
+        StartCoroutine(Wait(Random.Range(1f, 3f)));
         dropped = true;
         canTruckMove = false;
         GetComponent<EnemyShooting>().enabled = true;

@@ -55,15 +55,15 @@ public class CutScene : MonoBehaviour
     }
     private void Fade()
     {
-        GameObject x = Instantiate(fadeObj, transform.position, transform.rotation);
-        Destroy(x, 2);
+        GameObject fade = Instantiate(fadeObj, transform.position, transform.rotation);
+        Destroy(fade, 2);
     }
 
     private void ActivateThings()
     {
-        foreach(GameObject x in thingsToActive)
+        foreach(GameObject thing in thingsToActive)
         {
-            x.SetActive(true);
+            thing.SetActive(true);
         }
     }
 }

@@ -33,10 +33,10 @@ public class LevelSelectManager : MonoBehaviour
         PlayerPrefs.SetInt("level", levelNo);
         PlayerPrefs.Save();
         ConsoliAds.Instance.ShowInterstitial(2);
-        StartCoroutine(wait(levelNo));
+        StartCoroutine(WaitForLevelLoading(levelNo));
     }
 
-    IEnumerator wait(int levelNo)
+    IEnumerator WaitForLevelLoading(int levelNo)
     {
         yield return new WaitForSeconds(2f);
         RectTransform barTrans = bar.GetComponent<RectTransform>();

@@ -16,10 +16,10 @@ public class TPSA_PhysicsFireObject : MonoBehaviour {
 	}
 	void OnCollisionEnter(Collision collision) {
 		if (impactStarted == false) {
-			int objl = collision.collider.gameObject.layer;
+			int objLayer = collision.collider.gameObject.layer;
 			// Only colliders on a layer set in CheckLayer set off the impact, and impactStarted
 			// lets it happen once.
-			if ((CheckLayer.value & (1 << objl)) == (1 << objl)) {
+			if ((CheckLayer.value & (1 << objLayer)) == (1 << objLayer)) {
 				impactStarted = true;
 				impactReaction ();
 			}

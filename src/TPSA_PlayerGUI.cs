@@ -87,10 +87,10 @@ public class TPSA_PlayerGUI : MonoBehaviour {
             noWeaponText.enabled = true;
         }
 		// The health fraction drives both fill and colour, from start when empty to end when full.
-		float Health0 = (PController.Health / PController.MaxHealth);
+		float healthFraction = PController.Health / PController.MaxHealth;
 		
-		HealthCircle.fillAmount =  Health0;
-        HealthCircle.color = Color.Lerp(start, end, Health0);
+		HealthCircle.fillAmount =  healthFraction;
+        HealthCircle.color = Color.Lerp(start, end, healthFraction);
 		if (Bullets.enabled) {
 			ShowBullets ();
 		}else if (WeaponBullets.Length > 0) {
@@ -100,10 +100,9 @@ public class TPSA_PlayerGUI : MonoBehaviour {
 
 	void ShowBullets() {
 		if (WeaponBullets.Length > 0) {
-			int i = 0;
 			// Loaded plus reserve picks the ammo picture, clamped to the array, e.g. 12 + 30 * 3 =
 			// 102 with 10 textures uses index 9.
-			i  = PController.PWController.CurrentSelectedWeapon.BulletsLeft  + ( PController.PWController.CurrentSelectedWeapon.MaxBullets  * PController.PWController.CurrentSelectedWeapon.BulletBoxCount );
+			int i  = PController.PWController.CurrentSelectedWeapon.BulletsLeft  + ( PController.PWController.CurrentSelectedWeapon.MaxBullets  * PController.PWController.CurrentSelectedWeapon.BulletBoxCount );
 			if (i >= WeaponBullets.Length)
 				i = WeaponBullets.Length-1;
 			if (i < 0)

@@ -684,7 +684,7 @@ public class TPSA_WeaponController : MonoBehaviour
     {
         if (CurrentSelectedWeapon.BulletsLeft > 0)
         {
-            // Whilel shooting - crosshair
+            // While shooting - crosshair
             crosshairCurretSize = Mathf.SmoothDamp(crosshairCurretSize, crosshairMaxSize, ref crosshairAnimSpeed, CrosshairSmoothTime);
 
             // Shoot sound
@@ -915,12 +915,12 @@ public class TPSA_WeaponController : MonoBehaviour
             if (Physics.Raycast(CurrentSelectedWeapon.MuzzleFlashPosition.position, direction, out hit, CurrentSelectedWeapon.ShootRange))
             {
                 // Get the hit direction third person style.
-                Vector3 hitDeriction = -(hit.point - CurrentSelectedWeapon.MuzzleFlashPosition.position).normalized;
+                Vector3 hitDirection = -(hit.point - CurrentSelectedWeapon.MuzzleFlashPosition.position).normalized;
 
                 if (hit.rigidbody)
                 {
                     // If the object hit has a rigidbody we can apply some force to it.
-                    hit.rigidbody.AddForceAtPosition (-CurrentSelectedWeapon.Power * hitDeriction, hit.point);
+                    hit.rigidbody.AddForceAtPosition (-CurrentSelectedWeapon.Power * hitDirection, hit.point);
                 }
                 
                 // Collider tag must be specified to create BulletMark, EnergyParticle, etc.
